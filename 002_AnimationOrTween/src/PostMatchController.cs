@@ -127,7 +127,7 @@ public class PostMatchController : MonoBehaviour
         // cash.
         int cash = 10 + civilianSaveCash + Mathf.RoundToInt(score * 0.05f * (((((LevelManager.instance.selectedWorld * 10) - 10) + (LevelManager.instance.selectedLevel + 1)) / 15) + 1));
 
-        if (Constants.businessModel == Constants.BUSINESS_MODEL.premium) {
+        if (Constants.businessModel == Constants.BUSINESS_MODEL.PREMIUM) {
             cash = (int)(cash * GameConstants.GoldMultiplierPremium);
         }
 

@@ -79,7 +79,7 @@ public class PowerUpController : MonoBehaviour
 		}
 		if (bonusCash) {
             int cash = GameConstants.PowerupCash;
-            if (Constants.businessModel == Constants.BUSINESS_MODEL.premium) {
+            if (Constants.businessModel == Constants.BUSINESS_MODEL.PREMIUM) {
                 cash = Mathf.RoundToInt(cash * GameConstants.GoldMultiplierPremium);
             }
 			GameManager.instance.SetExtraCash(cash);
