@@ -443,6 +443,7 @@ public class EnemyController : MonoBehaviour {
 		// same point.
 		currentSpawnPoint = WaveManager.instance.GetRandomSpawnPointForDistance(currentSpawnPoint.myDistance);
 		currentSpawnPoint.beingUsed = true;
+		currentSpawnPoint.CurrentEnemy = this;
 	}
 	
 	IEnumerator PrepareToMoveForward() {
@@ -567,6 +568,7 @@ public class EnemyController : MonoBehaviour {
 		//Change spawn point
 		currentSpawnPoint.beingUsed = false;
 		nextSpawnPoint.beingUsed = true;
+		nextSpawnPoint.CurrentEnemy = this;
 		currentSpawnPoint = nextSpawnPoint;
 		
 		//Move to next point

@@ -98,9 +98,9 @@ public class ItemPackageTemplate : MonoBehaviour {
 	private void ProductBought() {
 		switch(packageKind) {
 		case KIND.BATTLEFIELD:
-			GameKeys.SetItemAmount("medkit_1", item1Amount);
-			GameKeys.SetItemAmount("grenade_2", item2Amount);
-			GameKeys.SetItemAmount("grenade_3", item3Amount);
+			GameKeys.SetItemAmount("medkit_1", item1Amount, false);
+			GameKeys.SetItemAmount("grenade_2", item2Amount, false);
+			GameKeys.SetItemAmount("grenade_3", item3Amount, false);
 			break;
 		// For the starter pack, item1Amount is used for both weapon ammo and grenade_3, and items
 		// 2 and 3 map to medkit_1 and grenade_2.
@@ -110,10 +110,10 @@ public class ItemPackageTemplate : MonoBehaviour {
 			DestroyImmediate(gameObject);
 			StoreManager.instance.itemStoreGrid.repositionNow = true;
 			GameKeys.SetWeaponAvailable(GameConstants.WeaponIDsPrefabs[1].Key);
-			GameKeys.SetWeaponAmmo(GameConstants.WeaponIDsPrefabs[1].Key, item1Amount);
-			GameKeys.SetItemAmount("grenade_3", item1Amount);
-			GameKeys.SetItemAmount("medkit_1", item2Amount);
-			GameKeys.SetItemAmount("grenade_2", item3Amount);
+			GameKeys.SetWeaponAmmo(GameConstants.WeaponIDsPrefabs[1].Key, item1Amount, false);
+			GameKeys.SetItemAmount("grenade_3", item1Amount, false);
+			GameKeys.SetItemAmount("medkit_1", item2Amount, false);
+			GameKeys.SetItemAmount("grenade_2", item3Amount, false);
 			break;
 		}
 		

@@ -45,7 +45,11 @@ public class LanguageSelection : MonoBehaviour
 	/// </summary>
 	void OnLanguageSelection (string language)
 	{
-		if (Localization.instance != null)
+		if (SwitchFont.instance != null)
+		{
+			SwitchFont.instance.SelectLanguage(mList.items.IndexOf(language));
+		}
+		else if (Localization.instance != null)
 		{
 			Localization.instance.currentLanguage = language;
 		}

@@ -81,6 +81,8 @@ public class PlayerController : MonoBehaviour {
 	
 	public void AddGranade(string granade) {
 		GameKeys.SetItemAmount(granade, 1, false);
+		granades[granade] = (granades.ContainsKey(granade) ? granades[granade] : 0) + 1;
+		totalGranades++;
 		
 		// make sure item is auto selected after player pick it up
 		GameManager.instance.SelectItem(granade);

@@ -25,7 +25,7 @@ public class RequestTemplate : MonoBehaviour {
 		checkSprite.enabled = true;
 		received = true;
 		FacebookPlugin.instance.DeleteRequest(requestID);
-		GameKeys.SetItemAmount("grenade_2", 1);
+		GameKeys.SetItemAmount("grenade_2", 1, false);
 	}
 	
 	public void GetPicture() {

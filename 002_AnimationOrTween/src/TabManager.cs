@@ -54,7 +54,7 @@ public class TabManager : MonoBehaviour
                 tabButtons[i].spriteImage.spriteName = spriteButtonActive;
                 if (tabButtons[i].panelToShow)
                 {
-                    tabButtons[i].panelToShow.SetActiveRecursively(false);
+                    tabButtons[i].panelToShow.SetActiveRecursively(true);
                 }
             }
             else
@@ -62,7 +62,7 @@ public class TabManager : MonoBehaviour
                 tabButtons[i].spriteImage.spriteName = spriteButtonPassive;
                 if (tabButtons[i].panelToShow)
                 {
-                    tabButtons[i].panelToShow.SetActiveRecursively(true);
+                    tabButtons[i].panelToShow.SetActiveRecursively(false);
                 }
             }
         }

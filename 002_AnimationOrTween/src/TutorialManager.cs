@@ -98,6 +98,9 @@ public class TutorialManager : MonoBehaviour {
 			StartTutorial();
 			return;
 		}
+		else if(GameKeys.GetReceivedInitialAmmo()!=1){
+			SetInitialAmmo();
+		}
 		else if(GameKeys.GetEquipTutorial()!=1){
 			ShowEquipTutorial();
 		}

@@ -42,7 +42,7 @@ public class WaveManager : MonoBehaviour
 
 	private void Start()
 	{
-		if (LevelManager.instance.loadTutorial)
+		if (LevelManager.instance.loadTutorial || GameKeys.GetReceivedInitialAmmo() != 1 || GameKeys.GetEquipTutorial() != 1)
 		{
 			return;
 		}
