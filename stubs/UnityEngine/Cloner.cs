@@ -65,6 +65,20 @@ namespace UnityEngine
 			return marked && !typeof(Delegate).IsAssignableFrom(t) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
+		// As Unity's serializer does for a new component: empty arrays and lists, and new [Serializable] objects, where a
+		// serialized field holds null.
+		internal static void Defaults(object obj, int depth)
+		{
+			foreach (FieldInfo f in Fields(obj.GetType()))
+			{
+				Type t = f.FieldType;
+				if (f.GetValue(obj) != null || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType || depth > 7) continue;
+				object value = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true);
+				if (!t.IsArray && !(value is IList)) Defaults(value, depth + 1);
+				f.SetValue(obj, value);
+			}
+		}
+
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
 		{
 			foreach (FieldInfo f in Fields(src.GetType())) f.SetValue(dst, Value(f.GetValue(src), f.FieldType, map, depth));

@@ -72,16 +72,21 @@ namespace UnityEngine
 			phase = 1;
 			try
 			{
-				Component[] starting = pendingStart.ToArray();
-				pendingStart.Clear();
-				Array.Sort(starting, (a, b) => a.id.CompareTo(b.id));
-				foreach (Component c in starting)
+				// Components made by a Start get theirs in the same phase, as in Unity.
+				for (bool any = true; any; )
 				{
-					if (c.destroyed) continue;
-					if (!c.onEnabled) { pendingStart.Add(c); continue; }
-					c.started = true;
-					object r = Call(c, c.life.start);
-					if (r is System.Collections.IEnumerator) ((MonoBehaviour)c).StartCoroutine((System.Collections.IEnumerator)r);
+					any = false;
+					Component[] starting = pendingStart.ToArray();
+					pendingStart.Clear();
+					Array.Sort(starting, (a, b) => a.id.CompareTo(b.id));
+					foreach (Component c in starting)
+					{
+						if (c.destroyed) continue;
+						if (!c.onEnabled || c.started) { if (!c.started) pendingStart.Add(c); continue; }
+						c.started = any = true;
+						object r = Call(c, c.life.start);
+						if (r is System.Collections.IEnumerator) ((MonoBehaviour)c).StartCoroutine((System.Collections.IEnumerator)r);
+					}
 				}
 				Updates(false);
 				int n = invokes.Count;
@@ -171,6 +176,7 @@ namespace UnityEngine
 		internal static Component Attach(GameObject go, Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Cloner.Defaults(c, 0);
 			c.m_GameObject = go;
 			c.id = ++nextId;
 			c.life = Life.Of(type);

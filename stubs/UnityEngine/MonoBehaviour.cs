@@ -156,9 +156,21 @@ namespace UnityEngine
 			return m;
 		}
 
+		// A one-parameter overload that takes the value's type wins over the others (SelectItem(int) / SelectItem(string)).
+		static MethodInfo Taking(Type t, string name, Type valueType)
+		{
+			for (Type b = t; b != null && b != typeof(Component); b = b.BaseType)
+				foreach (MethodInfo mi in b.GetMethods(All))
+				{
+					ParameterInfo[] p = mi.Name == name ? mi.GetParameters() : null;
+					if (p != null && p.Length == 1 && (p[0].ParameterType.IsAssignableFrom(valueType) || p[0].ParameterType.IsPrimitive && valueType.IsPrimitive)) return mi;
+				}
+			return null;
+		}
+
 		internal static bool Send(Component c, string name, object value)
 		{
-			MethodInfo m = Find(c.GetType(), name, value != null);
+			MethodInfo m = (value != null ? Taking(c.GetType(), name, value.GetType()) : null) ?? Find(c.GetType(), name, value != null);
 			if (m == null) return false;
 			Engine.Call(c, m, m.GetParameters().Length == 1 ? new object[] { Convert(value, m.GetParameters()[0].ParameterType) } : null);
 			return true;
