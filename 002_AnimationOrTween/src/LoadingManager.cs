@@ -31,8 +31,12 @@ public class LoadingManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A scene left paused (quit from the pause screen, a failed level) opens with time running.
+	/// </summary>
 	public void LoadLevel(string name)
 	{
+		Time.timeScale = 1f;
 		Application.LoadLevel(name);
 	}
 }
