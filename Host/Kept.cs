@@ -38,9 +38,9 @@ namespace Host
 			Keep<IAP>("IAP");
 
 			Engine.RegisterPrefab("PlayHavenRequester", () => new GameObject("Requester").AddComponent<PlayHavenContentRequester>().gameObject);
-			PlayHavenManager manager = Keep<PlayHavenManager>("PlayHaven");
-			manager.enabled = false;
-			PlayHavenPlugin playHaven = manager.gameObject.AddComponent<PlayHavenPlugin>();
+			// The plugin before the manager: its OnDisable (also on destruction) reads the manager.
+			PlayHavenPlugin playHaven = Keep<PlayHavenPlugin>("PlayHaven");
+			playHaven.gameObject.AddComponent<PlayHavenManager>().enabled = false;
 			playHaven.requestPrefab = (GameObject)Resources.Load("PlayHavenRequester");
 			playHaven.requests = new string[] { "game_launch" };
 

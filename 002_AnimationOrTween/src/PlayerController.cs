@@ -72,7 +72,7 @@ public class PlayerController : MonoBehaviour {
 		bloodBorder.alpha = ((maxHeath - curHealth)*(GameConstants.MaxOpacityBloodBorder))/maxHeath;
 		
 		//Check death
-		if(curHealth < 0f) {
+		if(curHealth <= 0f) {
 			curHealth = 0;
 			GameManager.instance.OnDeath();
 		}

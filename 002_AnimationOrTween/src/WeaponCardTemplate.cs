@@ -70,13 +70,13 @@ public class WeaponCardTemplate : MonoBehaviour {
 		weaponDescription.GetComponent<UILocalize>().key = GameConstants.WeaponIDsPrefabs[weaponIndex].Key + "_description";
 		
 		// The prefab's WeaponController is the source of prices and stat ratings; the card holds
-		// it as weaponReference.
+		// a copy of it as weaponReference.
 		GameObject weaponPrefab = Resources.Load("Weapons/" + GameConstants.WeaponIDsPrefabs[weaponIndex].Value) as GameObject;
-		weaponReference = weaponPrefab.GetComponent<WeaponController>();
+		weaponReference = ((GameObject)Instantiate(weaponPrefab)).GetComponent<WeaponController>();
 		
 		// In the premium model every price is scaled and truncated by the int cast, so a price of
-		// 250 with a multiplier of 1.5 becomes 375. The scaled values are written back onto the
-		// loaded prefab's component.
+		// 250 with a multiplier of 1.5 becomes 375. The scaled values are written onto the card's
+		// copy, so the prefab keeps its prices for the next visit.
 		if(Constants.businessModel==Constants.BUSINESS_MODEL.PREMIUM){
 			weaponReference.weaponPrice = (int)(weaponReference.weaponPrice * GameConstants.StorePriceMultiplierPremium);
 			

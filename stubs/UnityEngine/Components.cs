@@ -138,6 +138,13 @@ namespace UnityEngine
 			}
 		}
 
+		// A deactivated collider leaves every trigger at once, so coming back (even within the frame) enters again.
+		internal static void Forget(Collider gone)
+		{
+			gone.touching.Clear();
+			foreach (Collider c in Engine.colliders) c.touching.Remove(gone);
+		}
+
 		static void Tell(Collider trigger, Collider other, bool enter)
 		{
 			if (!trigger.live) return;

@@ -207,6 +207,9 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			if (go != null)
 			{
+				// Every component is disabled before any is destroyed, so an OnDisable still finds its siblings.
+				foreach (Component c in go.components.ToArray())
+					if (c.onEnabled && !c.destroyed) { c.onEnabled = false; Call(c, c.life.onDisable); }
 				foreach (Transform child in go.transform) DestroyNow(child.m_GameObject);
 				foreach (Component c in go.components.ToArray()) Remove(c);
 				go.transform.SetParentRaw(null);

@@ -76,6 +76,7 @@ namespace UnityEngine
 				foreach (Component c in components.ToArray())
 				{
 					if (!value && c is MonoBehaviour) ((MonoBehaviour)c).StopAllCoroutines();
+					if (!value && c is Collider) Physics.Forget((Collider)c);
 					c.Refresh();
 				}
 			}
