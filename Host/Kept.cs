@@ -38,7 +38,6 @@ namespace Host
 			Keep<IAP>("IAP");
 
 			Engine.RegisterPrefab("PlayHavenRequester", () => new GameObject("Requester").AddComponent<PlayHavenContentRequester>().gameObject);
-			// The plugin before the manager: its OnDisable (also on destruction) reads the manager.
 			PlayHavenPlugin playHaven = Keep<PlayHavenPlugin>("PlayHaven");
 			playHaven.gameObject.AddComponent<PlayHavenManager>().enabled = false;
 			playHaven.requestPrefab = (GameObject)Resources.Load("PlayHavenRequester");

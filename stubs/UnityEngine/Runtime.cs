@@ -42,7 +42,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static bool GetMouseButton(int button) { return button == 0 && held; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && held && !wasHeld; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && !held && wasHeld; }
 	}
 
 	public static class Screen
@@ -67,7 +66,6 @@ namespace UnityEngine
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static void SetFloat(string key, float value) { prefs[key] = value; }
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
 		public static void DeleteAll() { prefs.Clear(); }
 		// Stand-in: every saved entry, sorted by key.
 		public static IEnumerable<KeyValuePair<string, object>> Entries { get { return prefs.OrderBy(p => p.Key, StringComparer.Ordinal).ToArray(); } }

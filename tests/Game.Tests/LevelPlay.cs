@@ -19,19 +19,9 @@ namespace Game.Tests
 			Assert.Equal("Gameplay", Application.loadedLevelName);
 		}
 
-		protected static string Text(string path)
-		{
-			return Find<UILabel>(path).text;
-		}
-
 		protected static float Bar(string path)
 		{
 			return Find<UISlider>(path).sliderValue;
-		}
-
-		protected static bool Active(string path)
-		{
-			return Find<Transform>(path).gameObject.active;
 		}
 	}
 }

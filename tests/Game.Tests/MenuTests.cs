@@ -6,19 +6,6 @@ namespace Game.Tests
 	// Readers of what the player sees in the menu, shared by the menu, store, purchase, language and ad tests.
 	public abstract class MenuPlay : Play
 	{
-		protected static string Text(string path)
-		{
-			UILabel label = Find<UILabel>(path);
-			Assert.True(label != null, "no label " + path);
-			return label.text;
-		}
-
-		protected static bool Active(string path)
-		{
-			Transform t = Find<Transform>(path);
-			return t != null && t.gameObject.active;
-		}
-
 		protected static bool Tappable(string path)
 		{
 			Transform t = Find<Transform>(path);

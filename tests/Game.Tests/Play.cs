@@ -72,6 +72,19 @@ namespace Game.Tests
 			return null;
 		}
 
+		protected static string Text(string path)
+		{
+			UILabel label = Find<UILabel>(path);
+			Assert.True(label != null, "no label " + path);
+			return label.text;
+		}
+
+		protected static bool Active(string path)
+		{
+			Transform t = Find<Transform>(path);
+			return t != null && t.gameObject.active;
+		}
+
 		protected void NoErrors()
 		{
 			Assert.DoesNotContain("Error:", output.ToString());
