@@ -219,7 +219,7 @@ public class GameManager : MonoBehaviour
 		}		
 
 		// Level 0 of worlds 2–6 and level 1 of world 1 open with a story intro. Every other case
-		// dismisses the story and starts straight away, or after 0.1 s when the level is 0 or 1.
+		// dismisses the story, which starts the game.
 		if(!LevelManager.instance.loadTutorial && LevelManager.instance.selectedLevel == 0)
 		{
 			if (LevelManager.instance.selectedWorld == 2)
@@ -245,8 +245,6 @@ public class GameManager : MonoBehaviour
 			else 
 			{
 				StoryManager.instance.Dismiss();
-				Time.timeScale = 1;
-				Invoke("StartGame", 0.1f);
 			}
 		} 
 		else if(!LevelManager.instance.loadTutorial && LevelManager.instance.selectedLevel == 1)
@@ -258,14 +256,11 @@ public class GameManager : MonoBehaviour
 			else
 			{
 				StoryManager.instance.Dismiss();
-				Time.timeScale = 1;
-				Invoke("StartGame", 0.1f);
 			}
 		}	
 		else 
 		{
 			StoryManager.instance.Dismiss();
-			StartGame();
 		}
 		
 		musicSource = gameObject.AddComponent<AudioSource>();		

@@ -10,7 +10,7 @@ namespace Game.Tests
 		{
 			GameKeys.SetWeaponAvailable("smg");
 			Open(1, 0, "armor_1", "1", "grenade_2", "2", "grenade_3", "1", "medkit_1", "1");
-			Do("wait 0.2", "tap ButtonDecline");
+			Do("wait 0.2", "tap ButtonDecline", "wait 0.1");
 			UISprite icon = Find<UISprite>("ButtonUseEquipment/Icon");
 			Assert.Equal("grenade_2_icon", icon.spriteName);
 			Assert.Equal("2", Text("ButtonUseEquipment/Amount"));

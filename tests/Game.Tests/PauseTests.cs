@@ -30,7 +30,7 @@ namespace Game.Tests
 			Assert.Equal("MainMenu", Application.loadedLevelName);
 			Assert.True(Active("UIRoot/WorldPanel"));
 
-			Do("tap LevelButton1", "tap ButtonNextPanel", "tap ButtonNextPanel", "tap ButtonNextPanel", "key Return");
+			Do("tap LevelButton1", "tap ButtonNextPanel", "tap ButtonNextPanel", "tap ButtonNextPanel", "key Return", "wait 0.2");
 			Do("tap ButtonNext", "tap ButtonDismissLevelUp", "tap ButtonNext");
 			Assert.Equal("MainMenu", Application.loadedLevelName);
 			Assert.Equal("level_selected", Find<UISprite>("LevelButton2/Background").spriteName);
