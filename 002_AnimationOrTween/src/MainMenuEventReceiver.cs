@@ -43,6 +43,8 @@ public class MainMenuEventReceiver : MonoBehaviour
 	// Per panel, the objects inside it that were inactive when it was hidden; showing it again
 	// leaves them inactive.
 	private List<GameObject>[] inactiveInPanel = { new List<GameObject>(), new List<GameObject>(), new List<GameObject>() };
+	// Per panel, the language when it was hidden: OnLocalize reaches active objects only.
+	private string[] languageInPanel = new string[3];
 	private List<WorldCardTemplate> worldCards = new List<WorldCardTemplate>();
 	private List<WeaponCardTemplate> weaponCards = new List<WeaponCardTemplate>();
 
@@ -141,9 +143,18 @@ public class MainMenuEventReceiver : MonoBehaviour
 					hidden.active = false;
 				}
 			}
+			// The bundles refresh their texts only in OnLocalize, which missed them while hidden.
+			if (languageInPanel[index] != Localization.instance.currentLanguage)
+			{
+				foreach (ItemPackageTemplate bundle in panel.GetComponentsInChildren<ItemPackageTemplate>(false))
+				{
+					bundle.SendMessage("OnLocalize");
+				}
+			}
 		}
 		else
 		{
+			languageInPanel[index] = Localization.instance.currentLanguage;
 			inactiveInPanel[index].Clear();
 			foreach (Transform child in panel.GetComponentsInChildren<Transform>(true))
 			{

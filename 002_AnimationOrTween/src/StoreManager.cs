@@ -27,6 +27,18 @@ public class StoreManager : MonoBehaviour
 		}
 		itemStoreGrid.Reposition();
 		UpdateCashLabel();
+
+		// The starter pack, beside the item cards, is sold once.
+		if (GameKeys.GetIAPStarterPack())
+		{
+			foreach (ItemPackageTemplate bundle in itemStoreGrid.transform.parent.GetComponentsInChildren<ItemPackageTemplate>(true))
+			{
+				if (bundle.packageKind == ItemPackageTemplate.KIND.STARTER)
+				{
+					Destroy(bundle.gameObject);
+				}
+			}
+		}
 	}
 
 	public void UpdateCashLabel()

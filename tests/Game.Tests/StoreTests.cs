@@ -132,6 +132,12 @@ namespace Game.Tests
 			Do("tap ButtonNextPanel", "tap TabItems");
 			Assert.True("6" == Text("ItemCard5/Amount"), "the medkit card shows " + Text("ItemCard5/Amount") + " after the bundles: "
 				+ "ItemPackageTemplate.ProductBought's UpdateAmount messages miss the cards of the hidden items tab");
+
+			// The starter pack is sold once: a later menu visit leaves it out.
+			Launch();
+			Do("wait 0.1", ToItems, ToItems);
+			Assert.Null(Find<ItemPackageTemplate>("StarterPack"));
+			Assert.True(Active("BattlefieldPack"));
 		}
 	}
 }
