@@ -452,11 +452,14 @@ namespace Host
 			post.friendsTemplate = friendRow;
 			post.connectFacebookButton = Kit.Button("ButtonConnectFacebook", friends, post.gameObject, "ConnectFacebook");
 			post.fbButtonTween = Off(post.connectFacebookButton.AddComponent<TweenScale>());
-			post.friendsLabel = Kit.Label("FriendsLabel", friends, "");
-			post.friendsLabel.gameObject.AddComponent<UILocalize>();
 			Kit.Button("ButtonGetRequests", friends, post.gameObject, "GetRequests");
 			Kit.Button("ButtonInvite", friends, post.gameObject, "InviteFriends");
 			Kit.Button("ButtonPostHighScore", friends, post.gameObject, "PostFacebookHighScore");
+
+			// Beside the friends, not in them: inactive until HighScoreReceived gives it the invite key and shows it.
+			post.friendsLabel = Kit.Label("FriendsLabel", hud, "");
+			post.friendsLabel.gameObject.AddComponent<UILocalize>();
+			post.friendsLabel.gameObject.active = false;
 
 			Transform requests = (post.requestsPanel = Kit.Obj("Requests", p)).transform;
 			post.requestsGrid = Kit.Add<UIGrid>("RequestsGrid", requests);

@@ -68,7 +68,7 @@ namespace Host
 			PowerUpController smoke = Item(items, 3, "grenade_3", 250, parent);
 			smoke.isGranade = true;
 			smoke.smokeEffect = true;
-			smoke.smokeDuration = 5f;
+			smoke.smokeDuration = 10f;
 			smoke.smokeMissChance = 60f;
 			Item(items, 4, "medkit_1", 150, parent).bonusHealth = 50f;
 			Item(items, 5, "revive_1", 400, parent);
