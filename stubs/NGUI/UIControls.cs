@@ -68,7 +68,6 @@ public class UIPopupList : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool repositionNow;
 
 	void Update ()
@@ -78,7 +77,7 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
-	// Active children in order, a cell apart: to the right when cellWidth > 0, else downwards.
+	// Active children in order, a cell apart to the right.
 	public void Reposition ()
 	{
 		int n = 0;
@@ -87,7 +86,7 @@ public class UIGrid : MonoBehaviour
 			Transform t = transform.GetChild(i);
 			if (!t.gameObject.active) continue;
 			float z = t.localPosition.z;
-			t.localPosition = cellWidth > 0f ? new Vector3(cellWidth * n, 0f, z) : new Vector3(0f, -cellHeight * n, z);
+			t.localPosition = new Vector3(cellWidth * n, 0f, z);
 			++n;
 		}
 	}

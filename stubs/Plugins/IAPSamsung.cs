@@ -36,9 +36,4 @@ public class IAPSamsungManager : MonoBehaviour
 public class IAPSamsungItem
 {
 	public string ProductID;
-
-	public IAPSamsungItem(string productID)
-	{
-		ProductID = productID;
-	}
 }

@@ -111,7 +111,6 @@ namespace UnityEngine
 				{
 					best = d;
 					hitInfo.collider = c;
-					hitInfo.distance = d;
 					hitInfo.point = ray.GetPoint(d);
 				}
 			}
@@ -216,19 +215,14 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop, playOnAwake = true;
-		bool playing;
 
-		public bool isPlaying { get { return playing && clip != null; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
-		void OnEnable() { if (playOnAwake && clip != null) Play(); }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public sealed class ParticleSystem : Component
 	{
-		bool playing;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
+		public void Play() { }
 		public void Clear() { }
 	}
 }

@@ -63,7 +63,6 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
 		public static void SetInt(string key, int value) { prefs[key] = value; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static void SetFloat(string key, float value) { prefs[key] = value; }
 		public static void DeleteAll() { prefs.Clear(); }

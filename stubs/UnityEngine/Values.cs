@@ -196,9 +196,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Mathf

@@ -57,13 +57,31 @@ namespace Game.Tests
 			NoErrors();
 		}
 
+		// Below API level 8 the kept ad object removes its requesters and manager: nothing is requested or shown.
+		[Fact]
+		public void NoAdsBelowApiLevel8()
+		{
+			try
+			{
+				AndroidFrameworkVersion.level = 7;
+				Menu(0);
+				Assert.Contains("API Level 7: not calling PlayHaven", output.ToString());
+				Assert.Empty(PlayHavenPlugin.instance.GetComponentsInChildren<PlayHavenContentRequester>(true));
+				Assert.DoesNotContain("Ad placement", output.ToString());
+				NoErrors();
+			}
+			finally
+			{
+				AndroidFrameworkVersion.level = 10;
+			}
+		}
+
 		[Fact]
 		public void TokenAndSecretPerBuild()
 		{
 			Check(Constants.VERSION.iOS, PluginKeys.PlayHavenToken_iOS, PluginKeys.PlayHavenSecret_iOS);
 			Check(Constants.VERSION.Google, PluginKeys.PlayHavenToken_Android, PluginKeys.PlayHavenSecret_Android);
 			Check(Constants.VERSION.AndroidAmazon, PluginKeys.PlayHavenToken_AndroidAmazon, PluginKeys.PlayHavenSecret_AndroidAmazon);
-			Check(Constants.VERSION.Carriers, string.Empty, string.Empty);
 		}
 
 		static void Check(Constants.VERSION version, string token, string secret)

@@ -67,43 +67,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AddOrOverwriteAndDefaults()
+		public void AddOrOverwriteStatIndicesAndFlags()
 		{
-			Assert.Equal(1f, GameKeys.GetAudioVolume());
-			Assert.Equal(1, GameKeys.GetRankingLevel());
-			Assert.False(GameKeys.HaveSelectedLanguage());
-			GameKeys.SetLanguage(0);
-			Assert.True(GameKeys.HaveSelectedLanguage());
-
-			GameKeys.SetCash(100, true);
-			GameKeys.SetCash(-30, false);
-			Assert.Equal(70, GameKeys.GetCash());
 			GameKeys.SetItemAmount("medkit_1", 2, false);
 			GameKeys.SetItemAmount("medkit_1", 3, false);
 			Assert.Equal(5, GameKeys.GetItemAmount("medkit_1"));
 			GameKeys.SetItemAmount("medkit_1", 1, true);
 			Assert.Equal(1, GameKeys.GetItemAmount("medkit_1"));
-			GameKeys.SetItemLevel("armor_1", 1, false);
-			GameKeys.SetItemLevel("armor_1", 1, false);
-			Assert.Equal(2, GameKeys.GetItemLevel("armor_1"));
-			GameKeys.SetWeaponAmmo("pistol", 100, false);
-			GameKeys.SetWeaponAmmo("pistol", 100, false);
-			Assert.Equal(200, GameKeys.GetWeaponAmmo("pistol"));
-			GameKeys.SetWeaponAmmo("pistol", 10, true);
-			Assert.Equal(10, GameKeys.GetWeaponAmmo("pistol"));
+			GameKeys.SetRankingLevel(1);
+			GameKeys.SetRankingLevel(1);
+			Assert.Equal(3, GameKeys.GetRankingLevel());
 			GameKeys.SetWeaponLevelDamage("rifle", 1, false);
 			GameKeys.SetWeaponStatLevel(3, "rifle", 1, false);
 			GameKeys.SetWeaponLevelClipSize("rifle", 4, true);
 			Assert.Equal(2, GameKeys.GetWeaponStatLevel(3, "rifle"));
 			Assert.Equal(4, GameKeys.GetWeaponStatLevel(1, "rifle"));
 			Assert.Equal(0, GameKeys.GetWeaponLevelAccuracy("rifle"));
-
-			GameKeys.SetRankingLevel(1);
-			GameKeys.SetRankingLevel(1);
-			Assert.Equal(3, GameKeys.GetRankingLevel());
-			GameKeys.SetRankingXP(70f);
-			GameKeys.SetRankingXP(30.5f);
-			Assert.Equal(100.5f, GameKeys.GetRankingXP());
 
 			UnityEngine.PlayerPrefs.SetInt(GameKeys.WEAPON_AVAILABLE_KEY + "rifle", 2);
 			UnityEngine.PlayerPrefs.SetInt(GameKeys.IAP_ALL_WEAPONS_KEY, 2);

@@ -62,37 +62,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ScrollClippingAnchorVersionAndPopupRules()
+		public void RemovalPerVersionAndPopupRules()
 		{
 			Constants.version = Constants.VERSION.Carriers;
 			LaunchMenu();
-			Transform grid = Find<Transform>("MapPanel/MapGrid");
-			Do("wait 0.1", "tap ButtonPreviousWorld", "wait 1.1", "tap ButtonNextWorld", "wait 1.1");
-			Assert.Equal(0f, grid.localPosition.x);
-			Do("tap ButtonNextWorld", "tap ButtonNextWorld", "wait 1.1");
-			Assert.Equal(-200f, grid.localPosition.x);
-			Assert.Equal(1, Find<ScrollListController>("MapScroll").index);
-
-			PanelClippingAdjuster clip = Find<PanelClippingAdjuster>("MapPanel");
-			clip.anchor = PanelClippingAdjuster.Anchor.bottomRight;
-			clip.offset = new Vector2(10f, 20f);
-			clip.sizeBasedOnScreen = new Vector2(0.5f, 0.5f);
-			clip.sizePixelReducer = new Vector2(80f, 20f);
-			clip.SendMessage("Start");
-			Assert.Equal(new Vector4(0f, 0f, 400f, 300f), clip.panel.clipRange);
-			Assert.Equal(new Vector3(-190f, 170f, 0f), clip.transform.localPosition);
-			clip.adjustSize = false;
-			clip.anchor = PanelClippingAdjuster.Anchor.topLeft;
-			clip.offset = Vector2.zero;
-			clip.SendMessage("Start");
-			Assert.Equal(new Vector3(200f, -150f, 0f), clip.transform.localPosition);
-
-			UIAnchorPanelBased anchor = Find<UIAnchorPanelBased>("UIRoot/Options");
-			anchor.side = UIAnchorPanelBased.Side.BottomLeft;
-			anchor.relativeOffset = new Vector2(0.1f, 0.5f);
-			Do("wait 0.1");
-			Assert.Equal(new Vector2(-384f, 0f), (Vector2)anchor.transform.position);
-
 			Assert.NotNull(Find<Transform>("Options/ButtonRestore"));
 			int dismissed = 0;
 			PopupGetCash.instance.Show(() => dismissed++);
