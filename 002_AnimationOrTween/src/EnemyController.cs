@@ -176,6 +176,7 @@ public class EnemyController : MonoBehaviour {
 			// sliver. It reads 0 only at or below zero health.
 			lifeBar.sliderValue =  Mathf.Clamp(curHealth/health,curHealth > 0 ? 0.1f : 0f,1f);
 			if(GameConstants.LifeBarFade) {
+				StopCoroutine("FadeLifeBar");
 				StartCoroutine("FadeLifeBar");
 			}
 		}
@@ -203,7 +204,7 @@ public class EnemyController : MonoBehaviour {
 		stunned = true;
 		// Restarting the routine makes the stun run from now for the full stored duration.
 		StopCoroutine("StunRoutine");
-		StartCoroutine(StunRoutine());
+		StartCoroutine("StunRoutine");
 	}
 	
 	IEnumerator StunRoutine() {
@@ -311,6 +312,7 @@ public class EnemyController : MonoBehaviour {
 		//Reset healt
 		curHealth = health;
 		stunned = false;
+		missChance = 0f;
 		if(lifeBar) {
 			lifeBar.sliderValue = curHealth/health;
 			if(GameConstants.LifeBarFade) {
@@ -509,14 +511,14 @@ public class EnemyController : MonoBehaviour {
 					// Stunned time is subtracted from the elapsed time, so the bar pauses during a
 					// stun and resumes from the same fraction afterwards.
 					delayTimer = Mathf.Clamp01(((Time.time - prepareToShootStart) - tempTime) / delayToShoot);
+					timeWhenStunned = -1f;
 				}
 				else {
-					//Store the moment it was stunned
+					//Store the moment it was stunned, less the stunned time already counted
 					if(timeWhenStunned < 0f) {
-						timeWhenStunned = Time.time - prepareToShootStart;
+						timeWhenStunned = Time.time - prepareToShootStart - tempTime;
 					}
-					// tempTime holds the total time since the stun began. timeWhenStunned is never
-					// reset, so a second stun in the same cycle is measured from the first one.
+					// tempTime holds the total stunned time of this cycle, earlier stuns included.
 					tempTime = (Time.time - prepareToShootStart) - timeWhenStunned;
 				}
 				yield return 0;

@@ -26,6 +26,7 @@ public class FriendTemplate : MonoBehaviour {
 	}
 	
 	public void GetPicture() {
+		FacebookPlugin.instance.OnPictureReceived -= SetPicture;
 		FacebookPlugin.instance.OnPictureReceived += SetPicture;
 		
 		FacebookPlugin.instance.StartCoroutine(FacebookPlugin.instance.GetPicture(userID));
@@ -48,5 +49,11 @@ public class FriendTemplate : MonoBehaviour {
 		
 		FacebookPlugin.instance.SendRequest("gift", "grenade", "1", userID, true);
 
+	}
+	
+	void OnDestroy() {
+		if(FacebookPlugin.instance) {
+			FacebookPlugin.instance.OnPictureReceived -= SetPicture;
+		}
 	}
 }

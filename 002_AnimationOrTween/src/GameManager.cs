@@ -399,7 +399,7 @@ public class GameManager : MonoBehaviour
 			if(weapon.areaOfEffectDamage[weapon.levelDamage] != 0)
 			{ 
 				areaOfEffectTrigger.cachedTsransform.localPosition = ray.origin;
-				areaOfEffectTrigger.cachedTsransform.eulerAngles = ray.direction;
+				areaOfEffectTrigger.cachedTsransform.rotation = Quaternion.LookRotation(ray.direction);
 			}
 			
 			areaOfEffectTrigger.ApplyDamage();

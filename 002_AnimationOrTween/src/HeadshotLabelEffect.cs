@@ -31,8 +31,8 @@ public class HeadshotLabelEffect : MonoBehaviour
 			endAlphaTweens[i].duration = 1;
 			endAlphaTweens[i].enabled = false;
 			
-			positionTweens[i].from = labels[i].transform.position;
-			positionTweens[i].to = labels[i].transform.position + new Vector3(0, 100, 0);
+			positionTweens[i].from = labels[i].transform.localPosition;
+			positionTweens[i].to = labels[i].transform.localPosition + new Vector3(0, 100, 0);
 			positionTweens[i].duration = 1.5f;
 			positionTweens[i].enabled = false;
 			

@@ -111,6 +111,9 @@ public class ItemCardTemplate : MonoBehaviour {
 		
 		if(level >= upgradePrice.Length) {
 			itemUpgradeButtonText.text = Localization.instance.Get("max");
+			if(itemUpgradeButtonText.GetComponent<UILocalize>()) {
+				itemUpgradeButtonText.GetComponent<UILocalize>().key = "max";
+			}
 			itemIcon.spriteName = useBigIcons ? itemInfo.itemBigIconName[level] : itemInfo.itemIconName[level];
 			itemIcon.MakePixelPerfect();
 		}

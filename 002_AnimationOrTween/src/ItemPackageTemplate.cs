@@ -22,6 +22,7 @@ public class ItemPackageTemplate : MonoBehaviour {
 	public int item3Amount;
 	
 	private string productID;
+	private string productPrice;
 	
 	void Start () {
 		
@@ -74,14 +75,15 @@ public class ItemPackageTemplate : MonoBehaviour {
 				break;
 		}
 		
-		priceLabel.text = Localization.instance.Get("buy");
+		priceLabel.text = productPrice != null ? productPrice : Localization.instance.Get("buy");
 	}
 	
 	private void UpdatePrice (IAPProduct product) {   
         // OnProductReceived is shared by all listeners, so only the matching product updates this
         // label.
         if (product.productID == productID) {            
-            priceLabel.text = product.price;
+            productPrice = product.price;
+            priceLabel.text = productPrice;
             IAP.instance.OnProductReceived -= UpdatePrice;
         }
     }

@@ -312,6 +312,7 @@ public class TutorialManager : MonoBehaviour {
 	/// DismissArrow hides the arrow sprite.
 	/// </summary>
 	IEnumerator SetArrowPosition(Transform arrowPivot){
+		PositionArrow(arrowPivot.position, GameManager.instance.mainCamera);
 		do{
 			Vector3 prevPosition = arrowPivot.position;
 			yield return new WaitForSeconds(0.5f);

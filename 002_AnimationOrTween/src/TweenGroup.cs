@@ -32,7 +32,7 @@ public class TweenGroup : MonoBehaviour {
         }
         tweenPositions = new TweenPosition[targets.Length];
         for(int i = 0;i < targets.Length; i++){
-            if(targets[i] != null){
+            if(tweenPosition && targets[i] != null){
                 // from is the hidden position and to is the position in the scene, so forward play
                 // shows the target.
                 tweenPositions[i] = targets[i].AddComponent<TweenPosition>();

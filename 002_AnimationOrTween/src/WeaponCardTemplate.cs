@@ -192,9 +192,9 @@ public class WeaponCardTemplate : MonoBehaviour {
 			cardStandard.SetActiveRecursively(false);
 			cardUpgrade.SetActiveRecursively(true);
 			
-			SetUpgradeSelection(0);
-			
 			LoadWeaponStats();
+			
+			SetUpgradeSelection(0);
 			
 			SelectWeapon();
 			
@@ -273,11 +273,11 @@ public class WeaponCardTemplate : MonoBehaviour {
 			}
 		}
 		
-		// Runs again after the level change so the price labels and the highlighted next-level
-		// sprite move up one step.
-		SetUpgradeSelection(upgradeSelecion);
-		
 		LoadWeaponStats();
+		
+		// Runs again after the level change and the recolouring so the price labels and the
+		// highlighted next-level sprite move up one step.
+		SetUpgradeSelection(upgradeSelecion);
 		
 		MainMenuEventReceiver.instance.OnWeaponUpgraded();
 		

@@ -81,9 +81,8 @@ public class WorldXmlReader
 					{
 						enemies.Add(int.Parse(enemy));
 					}
-					// Any waitWave value other than "0" means wait. float.Parse follows the
-					// current culture.
-					waves.Add(new Wave(node.Attributes["waitWave"].Value.Equals("0") ? false : true, float.Parse(node.Attributes["delay"].Value), float.Parse(node.Attributes["delayBetween"].Value), enemies.ToArray()));
+					// Any waitWave value other than "0" means wait.
+					waves.Add(new Wave(node.Attributes["waitWave"].Value.Equals("0") ? false : true, XmlConvert.ToSingle(node.Attributes["delay"].Value), XmlConvert.ToSingle(node.Attributes["delayBetween"].Value), enemies.ToArray()));
 				}
 				if (node.Name == "difficulty")
 				{

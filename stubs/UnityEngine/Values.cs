@@ -74,6 +74,12 @@ namespace UnityEngine
 			return qy * qx * qz;
 		}
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
+		// Turns +Z to forward with +Y kept up: a pitch about X, then a yaw about Y, no roll.
+		public static Quaternion LookRotation(Vector3 forward)
+		{
+			Vector3 f = forward.normalized;
+			return Euler(-(float)Math.Asin(f.y) * Mathf.Rad2Deg, (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0f);
+		}
 
 		public Vector3 eulerAngles
 		{

@@ -30,11 +30,16 @@ namespace Game.Tests
 			Do("tap WeaponCard1/ButtonUpgrade");
 			Assert.True(Active("WeaponCard1/Upgrade"));
 			Assert.Equal("100", Text("ButtonStat3/Price"));
+			Assert.Equal(Color.white, Find<UISprite>("WeaponCard1/Upgrade/ButtonStat0/Levels/Level1").color);
 			Do("tap WeaponCard1/Upgrade/ButtonStat3");
 			Assert.Equal(1, GameKeys.GetWeaponLevelDamage("pistol"));
 			Assert.Equal("400", Text("CashLabel"));
 			Assert.Equal("200", Text("WeaponCard1/Upgrade/ButtonStat3/Price"));
 			Assert.Equal(Color.white, Find<UISprite>("WeaponCard1/Upgrade/ButtonStat3/Levels/Level1").color);
+			UISprite next = Find<UISprite>("WeaponCard1/Upgrade/ButtonStat3/Levels/Level2");
+			Assert.Equal(Find<WeaponCardTemplate>("WeaponCard1").levelUpgradeSpriteName, next.spriteName);
+			Assert.Equal(Color.white, next.color);
+			Assert.Equal(Color.black, Find<UISprite>("WeaponCard1/Upgrade/ButtonStat0/Levels/Level1").color);
 			Do("tap WeaponCard1/Upgrade/ButtonFinish");
 			Assert.False(Active("WeaponCard1/Upgrade"));
 
