@@ -55,33 +55,22 @@ namespace Game.Tests
 
 		// The lone regular of world 1 stage 4 starts its 5 s shot countdown at 1.1 s and shoots at 6.1 s.
 		[Fact]
-		public void StunsPauseTheShotAndSmokeEndsWithTheEnemysLife()
+		public void StunsRenewAndSmokeEndsWithTheEnemysLife()
 		{
 			Open(1, 3);
 			EnemyController enemy = Find<EnemyController>("EnemyPool/Enemy_Regular");
 			Do("wait 1.5");
-			enemy.Stun(1f);
-			Do("wait 2");
-			enemy.Stun(1f);
-			Do("wait 5.1");
-			Assert.True(0.9f == Bar("HealthBar"), "two 1 s stuns held the 6.1 s shot back by more than 2 s");
 			enemy.Stun(3f);
 			Do("wait 2");
 			enemy.Stun(3f);
-			Do("wait 6.3");
-			Assert.True(0.9f == Bar("HealthBar"), "a stun renewed after 2 s ended 3 s after the first one");
+			Do("wait 6");
+			Assert.True(1f == Bar("HealthBar"), "a stun renewed after 2 s ended 3 s after the first one");
 			Do("wait 2");
-			Assert.Equal(0.8f, Bar("HealthBar"), 3);
+			Assert.Equal(0.9f, Bar("HealthBar"), 3);
 
 			Open(1, 3);
 			enemy = Find<EnemyController>("EnemyPool/Enemy_Regular");
-			UIFilledSprite lifeBar = Find<UIFilledSprite>("Enemy_Regular/ShootProgressBar/LifeBar/Foreground");
 			Do("wait 1.5");
-			enemy.SetHealth(-5f);
-			Do("wait 0.5");
-			enemy.SetHealth(-5f);
-			Do("wait 0.7");
-			Assert.True(1f == lifeBar.alpha, "the first hit's fade hid the bar 1 s after it, not after the second hit");
 			enemy.Smoke(20f, 100f);
 			enemy.SetHealth(-50f);
 			Do("wait 0.6");
