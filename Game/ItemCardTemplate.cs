@@ -36,14 +36,14 @@ public class ItemCardTemplate : MonoBehaviour {
 		iPrice = itemInfo.price;
 		if(Constants.businessModel == Constants.BUSINESS_MODEL.GACHA_FREEMIUM) {
 			// The cast truncates, so a price of 99 with a multiplier of 1.25 gives 123.
-			iPrice = (int)((float)itemInfo.price * GameConstants.StorePriceMultiplierPremium);
+			iPrice = (int)(itemInfo.price * GameConstants.StorePriceMultiplierPremium);
 		}
 		//Get prices for upgrades depending on business model
 		upgradePrice = new int[itemInfo.upgradePrices.Length];
 		for(int i = 0; i < itemInfo.upgradePrices.Length; ++i) {
 			upgradePrice[i] = itemInfo.upgradePrices[i];
 			if(Constants.businessModel == Constants.BUSINESS_MODEL.GACHA_FREEMIUM) {
-				upgradePrice[i] = (int)((float)itemInfo.upgradePrices[i] * GameConstants.StorePriceMultiplierPremium);
+				upgradePrice[i] = (int)(itemInfo.upgradePrices[i] * GameConstants.StorePriceMultiplierPremium);
 			}
 		}
 		

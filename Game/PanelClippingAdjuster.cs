@@ -37,7 +37,7 @@ public class PanelClippingAdjuster : MonoBehaviour {
         }
         // Converts screen pixels to UIRoot units. With manualHeight 640 on a 1280x720 screen,
         // x≈0.889, so sizeBasedOnScreen (1, 0.5) and no reducer give 1138x320.
-        float x = (float)root.manualHeight / (float)Screen.height;
+        float x = (float)root.manualHeight / Screen.height;
         Vector2 clipping;
         if(adjustSize){
             clipping = new Vector2(Screen.width * x * sizeBasedOnScreen.x  - sizePixelReducer.x, Screen.height * x * sizeBasedOnScreen.y - sizePixelReducer.y); 

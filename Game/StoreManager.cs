@@ -136,7 +136,7 @@ public class StoreManager : MonoBehaviour
 	{
 		if (Constants.businessModel == Constants.BUSINESS_MODEL.GACHA_FREEMIUM)
 		{
-			return (int)((float)price * GameConstants.StorePriceMultiplierPremium);
+			return (int)(price * GameConstants.StorePriceMultiplierPremium);
 		}
 		return price;
 	}

@@ -117,8 +117,7 @@ public class WaveManager : MonoBehaviour
 		int currEnemyIndex = 0;
 		while (currEnemyIndex < currenteWave.enemies.Length)
 		{
-			int tmpType = currenteWave.enemies[currEnemyIndex];
-			CreateEnemyForType(tmpType);
+			CreateEnemyForType(currenteWave.enemies[currEnemyIndex]);
 			// The delay follows each spawn, so a wave of 3 takes 3 × delayBetween seconds before
 			// the next wave is queued.
 			yield return new WaitForSeconds(wave.delayBetween);
@@ -147,8 +146,7 @@ public class WaveManager : MonoBehaviour
 	public SpawnPointController GetRandomSpawnPointForDistance(int distance)
 	{
 		tmpSpawnPointList.Clear();
-		SpawnPointController[] spawnPoints = spawnPointDepth[distance].spawnPoints;
-		foreach (SpawnPointController spawnPointController in spawnPoints)
+		foreach (SpawnPointController spawnPointController in spawnPointDepth[distance].spawnPoints)
 		{
 			if (!spawnPointController.beingUsed)
 			{
@@ -179,9 +177,9 @@ public class WaveManager : MonoBehaviour
 	{
 		totalEnemiesAlive--;
 		currentStageEnemies--;
-		if ((bool)GameManager.instance.enemyProgressBar)
+		if (GameManager.instance.enemyProgressBar)
 		{
-			GameManager.instance.enemyProgressBar.sliderValue = (float)currentStageEnemies / (float)totalStageEnemies;
+			GameManager.instance.enemyProgressBar.sliderValue = (float)currentStageEnemies / totalStageEnemies;
 		}
 		if (wavesFinished && totalEnemiesAlive <= 0 && GameManager.instance != null)
 		{
@@ -192,12 +190,10 @@ public class WaveManager : MonoBehaviour
 	public void FinishManager()
 	{
 		StopAllCoroutines();
-		SpawnPointsDepth[] depths = spawnPointDepth;
-		foreach (SpawnPointsDepth spawnPointsDepth in depths)
+		foreach (SpawnPointsDepth spawnPointsDepth in spawnPointDepth)
 		{
 			spawnPointsDepth.pool.Clear();
-			SpawnPointController[] spawnPoints = spawnPointsDepth.spawnPoints;
-			foreach (SpawnPointController spawnPointController in spawnPoints)
+			foreach (SpawnPointController spawnPointController in spawnPointsDepth.spawnPoints)
 			{
 				spawnPointController.DeactivateEnemy();
 			}

@@ -74,9 +74,7 @@ public class WorldInformationUI : MonoBehaviour {
 	/// value is easy.
 	/// </summary>
 	public void SelectLevel (int level) {
-		int levelIndex = level;
-		
-		if(levelIndex > lastEnabledLevel) return;
+		if(level > lastEnabledLevel) return;
 		
 		if(card != null) {
 			string difficultyLanguage = "easy";
@@ -100,8 +98,8 @@ public class WorldInformationUI : MonoBehaviour {
 		
 		UpdateButtons();
 
-		MainMenuEventReceiver.instance.OnSelectLevel(levelIndex);
-		SetSelectedButton(levelIndex);
+		MainMenuEventReceiver.instance.OnSelectLevel(level);
+		SetSelectedButton(level);
 	}
 	
 	/// <summary>
