@@ -70,7 +70,7 @@ public class EnemyController : MonoBehaviour {
 	
 	//Misc
 	int curSpawnPointIndex;
-	bool invertDiretcion = false;
+	bool invertDirection = false;
 	bool isMoving = false;
 	bool stunned = false;
 	float curHealth;
@@ -545,17 +545,17 @@ public class EnemyController : MonoBehaviour {
 			}
 			break;
 		case ENEMY_BEAHVIOUR.PING_PONG_MOVEMENT:
-			if(invertDiretcion) {
+			if(invertDirection) {
 				curSpawnPointIndex --;
 				// Ping-pong turns at index 0 and at the last index, walking 0..n-1..0.
 				if(curSpawnPointIndex <= 0) {
-					invertDiretcion = false;
+					invertDirection = false;
 				}
 			}
 			else {
 				curSpawnPointIndex ++;
 				if(curSpawnPointIndex >= WaveManager.instance.spawnPointDepth[currentSpawnPoint.myDistance].spawnPoints.Length-1) {
-					invertDiretcion = true;
+					invertDirection = true;
 				}				
 			}
 			break;

@@ -398,8 +398,8 @@ public class GameManager : MonoBehaviour
 			
 			if(weapon.areaOfEffectDamage[weapon.levelDamage] != 0)
 			{ 
-				areaOfEffectTrigger.cachedTsransform.localPosition = ray.origin;
-				areaOfEffectTrigger.cachedTsransform.rotation = Quaternion.LookRotation(ray.direction);
+				areaOfEffectTrigger.cachedTransform.localPosition = ray.origin;
+				areaOfEffectTrigger.cachedTransform.rotation = Quaternion.LookRotation(ray.direction);
 			}
 			
 			areaOfEffectTrigger.ApplyDamage();
@@ -515,15 +515,15 @@ public class GameManager : MonoBehaviour
 		if(weapon.areaOfEffectDamage[weapon.levelDamage] != 0)
 		{
 			Ray ray = mainCamera.ScreenPointToRay(AimInputHandler.instance.aimPosition);			
-			areaOfEffectTrigger.cachedTsransform.localPosition = ray.origin;
-			areaOfEffectTrigger.cachedTsransform.eulerAngles = ray.direction;
+			areaOfEffectTrigger.cachedTransform.localPosition = ray.origin;
+			areaOfEffectTrigger.cachedTransform.eulerAngles = ray.direction;
 		}
 	}
 		
 	private void OnReloadStart(float timeStarted, float reloadDuration)
 	{
 		StartUpdateReloadProgressBar(timeStarted, reloadDuration);
-		PlayRealodSound();
+		PlayReloadSound();
 	}
 	
 	private void StartUpdateReloadProgressBar(float timeStarted, float reloadDuration)
@@ -531,7 +531,7 @@ public class GameManager : MonoBehaviour
 		StartCoroutine(UpdateReloadProgressBar(timeStarted, reloadDuration));
 	}
 	
-	private void PlayRealodSound()
+	private void PlayReloadSound()
 	{
 		if(weapon.audioReload)
 		{ 
@@ -764,8 +764,8 @@ public class GameManager : MonoBehaviour
 		
 		if(!exist)
 		{
-			UnityEngine.Object instance = Resources.Load("Weapons/" + weaponName);
-			WeaponController newWeapon = ((GameObject) Instantiate(instance)).GetComponent<WeaponController>();
+			UnityEngine.Object weaponPrefab = Resources.Load("Weapons/" + weaponName);
+			WeaponController newWeapon = ((GameObject) Instantiate(weaponPrefab)).GetComponent<WeaponController>();
 			// The "(Clone)" suffix Unity adds is removed so the name matches weaponName on the
 			// next lookup. Without this, every reselection would instantiate a new copy.
 			newWeapon.name = newWeapon.name.Replace("(Clone)", string.Empty);

@@ -36,11 +36,11 @@ public class PanelClippingAdjuster : MonoBehaviour {
             return;
         }
         // Converts screen pixels to UIRoot units. With manualHeight 640 on a 1280x720 screen,
-        // x≈0.889, so sizeBasedOnScreen (1, 0.5) and no reducer give 1138x320.
-        float x = (float)root.manualHeight / Screen.height;
+        // unitsPerPixel≈0.889, so sizeBasedOnScreen (1, 0.5) and no reducer give 1138x320.
+        float unitsPerPixel = (float)root.manualHeight / Screen.height;
         Vector2 clipping;
         if(adjustSize){
-            clipping = new Vector2(Screen.width * x * sizeBasedOnScreen.x  - sizePixelReducer.x, Screen.height * x * sizeBasedOnScreen.y - sizePixelReducer.y); 
+            clipping = new Vector2(Screen.width * unitsPerPixel * sizeBasedOnScreen.x  - sizePixelReducer.x, Screen.height * unitsPerPixel * sizeBasedOnScreen.y - sizePixelReducer.y); 
         }else{
             // Without adjustSize the existing clip size is kept and only the position changes.
             clipping = new Vector2(panel.clipRange.z, panel.clipRange.w);

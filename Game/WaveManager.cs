@@ -14,7 +14,7 @@ public class WaveManager : MonoBehaviour
 
 	private Stage currentStage;
 
-	private Wave currenteWave;
+	private Wave currentWave;
 
 	public TextAsset asset;
 
@@ -99,8 +99,8 @@ public class WaveManager : MonoBehaviour
 		}
 		else
 		{
-			currenteWave = currentStage.waves[curWaveIndex];
-			if (currenteWave.waitWave)
+			currentWave = currentStage.waves[curWaveIndex];
+			if (currentWave.waitWave)
 			{
 				// A waiting wave holds until every enemy on the field is gone.
 				while (totalEnemiesAlive > 0)
@@ -108,16 +108,16 @@ public class WaveManager : MonoBehaviour
 					yield return null;
 				}
 			}
-			StartCoroutine(StartWave(currenteWave));
+			StartCoroutine(StartWave(currentWave));
 		}
 	}
 
 	private IEnumerator StartWave(Wave wave)
 	{
 		int currEnemyIndex = 0;
-		while (currEnemyIndex < currenteWave.enemies.Length)
+		while (currEnemyIndex < currentWave.enemies.Length)
 		{
-			CreateEnemyForType(currenteWave.enemies[currEnemyIndex]);
+			CreateEnemyForType(currentWave.enemies[currEnemyIndex]);
 			// The delay follows each spawn, so a wave of 3 takes 3 × delayBetween seconds before
 			// the next wave is queued.
 			yield return new WaitForSeconds(wave.delayBetween);

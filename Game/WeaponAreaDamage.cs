@@ -10,7 +10,7 @@ public class WeaponAreaDamage : MonoBehaviour
     Transform m_transform;
 	WeaponController weapon;
 
-    public Transform cachedTsransform
+    public Transform cachedTransform
     {
         get
         {

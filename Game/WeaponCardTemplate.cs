@@ -42,7 +42,7 @@ public class WeaponCardTemplate : MonoBehaviour {
 	/// Index 0..3 into the stat arrays, ordered reloading, clip size, accuracy, damage, as in
 	/// ConfirmUpgrade and SetUpgradeSelection.
 	/// </summary>
-	private int upgradeSelecion;
+	private int upgradeSelection;
 	
 	private WeaponController weaponReference;
 	
@@ -266,9 +266,9 @@ public class WeaponCardTemplate : MonoBehaviour {
 			
 			if(Flurry.instance){
 				Flurry.instance.ClearData();
-				// Logs upgradeSelecion, which SetUpgradeSelection(selection) above has just set to
+				// Logs upgradeSelection, which SetUpgradeSelection(selection) above has just set to
 				// selection.
-				Flurry.instance.AddData(GameConstants.WeaponIDsPrefabs[weaponIndex].Value, upgradeSelecion.ToString());
+				Flurry.instance.AddData(GameConstants.WeaponIDsPrefabs[weaponIndex].Value, upgradeSelection.ToString());
 				Flurry.instance.SendData("Weapon Upgrade");
 			}
 		}
@@ -277,7 +277,7 @@ public class WeaponCardTemplate : MonoBehaviour {
 		
 		// Runs again after the level change and the recolouring so the price labels and the
 		// highlighted next-level sprite move up one step.
-		SetUpgradeSelection(upgradeSelecion);
+		SetUpgradeSelection(upgradeSelection);
 		
 		MainMenuEventReceiver.instance.OnWeaponUpgraded();
 		
@@ -291,7 +291,7 @@ public class WeaponCardTemplate : MonoBehaviour {
 	/// below labelStatName.Length.
 	/// </summary>
 	private void SetUpgradeSelection (int selection) {
-		upgradeSelecion = selection;
+		upgradeSelection = selection;
 		
 		for(int i=0; i<labelStatName.Length; i++) {
 			labelStatName[i].color = colorLabelStandard;
